@@ -134,6 +134,7 @@ public class TitleScene : SceneCtrl
     {
         AudioManager.PlaySound(0, true);
         inputField.text = NameCreater.GetPlayerName();
+        StartAdButtonCheck();
     }
 
     public void Submit()

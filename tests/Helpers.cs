@@ -1,4 +1,7 @@
+using System.Collections;
 using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -18,6 +21,8 @@ public abstract class EngineTest : System.IDisposable
 		TJCfg.adOpen = true;
 		TJAds.rewardReady = false;
 		TJIap.owned.Clear();
+		Screen.width = 720;
+		Screen.height = 1280;
 		Application.logMessageReceived += OnLog;
 	}
 
@@ -25,4 +30,43 @@ public abstract class EngineTest : System.IDisposable
 	public virtual void Dispose() { Application.logMessageReceived -= OnLog; }
 
 	protected bool Logged(string part) { return Logs.Exists(l => l.Contains(part)); }
+}
+
+/// <summary>Runs the game as the host starts it; static game state is reset first, as a fresh start would have it.</summary>
+public abstract class SceneTest : EngineTest
+{
+	protected HostScene Host;
+	protected readonly StringWriter Output = new StringWriter();
+
+	protected SceneTest()
+	{
+		SceneManager.SceneList.Clear();
+		GameCtrl.ListPlayers.Clear();
+		GameScene.ListPlayers.Clear();
+		GameCtrl.isStart = false;
+		GameCtrl.KillCount = 0;
+		Player.initAdd = true;
+		TitleScene.StartNPCCount = 0;
+		foreach (var f in typeof(AudioManager).GetFields(BindingFlags.Static | BindingFlags.NonPublic)) ((IList)f.GetValue(null)).Clear();
+	}
+
+	/// <summary>Builds the host's scene and lets its first second pass.</summary>
+	protected void StartGame()
+	{
+		Host = HostScene.Build();
+		Host.Wait(1);
+	}
+
+	protected void Run(params string[] commands)
+	{
+		foreach (var c in commands) Host.Execute(c, Output);
+	}
+
+	protected bool Active(string path) { return Find(path).gameObject.activeInHierarchy; }
+	protected Transform Find(string path)
+	{
+		Transform t = Host.MainCanvas;
+		foreach (var part in path.Split('/')) t = t.Find(part);
+		return t;
+	}
 }
