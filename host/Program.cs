@@ -11,7 +11,7 @@ public static class Program
 	{
 		Console.OutputEncoding = System.Text.Encoding.UTF8;
 		Application.logMessageReceived += (text, stack, type) =>
-			Console.WriteLine(type == LogType.Log ? text : "[" + type + "] " + text);
+			Console.WriteLine(type == LogType.Log ? text : "[" + type + "] " + text + (type == LogType.Exception ? " " + stack.Split((char)10)[0].Trim() : ""));
 		var host = HostScene.Build();
 		host.Wait(1);
 		string line;

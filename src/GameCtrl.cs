@@ -45,10 +45,10 @@ public class GameCtrl : MonoBehaviour {
 	}
 
 	private void Start() {
-		ListPlayers.Add(MainPlayer.GetComponentInChildren<Player>());
+		ListPlayers.Add(MainPlayer.GetComponentInChildren<Player>(true));
 		for (int i = 0; i < ArrayOppos.Count; i++)
 		{
-			ListPlayers.Add(ArrayOppos[i].GetComponentInChildren<Player>());
+			ListPlayers.Add(ArrayOppos[i].GetComponentInChildren<Player>(true));
 		}
 	}
 	void OnEnable(){

@@ -87,6 +87,7 @@ public class GameScene : SceneCtrl
         // shown is 01:59.
         InvokeRepeating("ReduceTime", 0, 1);
 
+        GameCtrl.GameClearEvent();
         GameCtrl.GameInitEvent();
         GameCtrl.GameStartEvent();
 

@@ -473,7 +473,7 @@ public class Player : MonoBehaviour
         else
         {
             Player npc = other.transform.GetComponent<Player>();
-            if (npc != null)
+            if (npc != null && npc.isAlive)
             {
                 if (this.Size - npc.Size > 0.3f && npc.ListNPC.Count == 0)
                 {
