@@ -39,7 +39,11 @@ public class HostScene
 	{
 		var go = new GameObject(name);
 		if (parent == null) go.SetActive(false);
-		else go.transform.SetParent(parent);
+		else
+		{
+			go.transform.SetParent(parent);
+			go.transform.localPosition = Vector3.zero;
+		}
 		if (parent != null && !active) go.SetActive(false);
 		return go;
 	}

@@ -47,5 +47,110 @@ public class MatchTests : SceneTest
 		Assert.True(GameCtrl.isStart);
 		Assert.False(Active("Game/startCroot") || Main.PlayerRig.isKinematic);
 	}
-}
 
+	[Fact]
+	public void DragSteersTheMainPlayer()
+	{
+		StartMatch();
+		Place(Main, Far);
+		Run("drag 10 0 1");
+		Assert.Equal(Far, Main.transform.position);
+		Run("drag 100 0 2");
+		Assert.InRange(Main.transform.position.x - Far.x, 5.5f, 6.5f);
+		Assert.Equal(Far.z, Main.transform.position.z, 3);
+		Assert.Equal(90, Main.RoleTran.eulerAngles.y, 3);
+		Assert.Equal(Vector3.zero, Main.PlayerRig.velocity);
+		Assert.False(Active("Game/TeachCG"));
+	}
+
+	[Fact]
+	public void PlayersGatherFollowAndLoseWanderers()
+	{
+		StartMatch();
+		Place(Main, Far);
+		Main.PlayerScore = 50;
+		Main.Score = 9;
+		Host.Wait(0.3f);
+		Assert.Equal(1, Main.Rank);
+		int before = Wanderers();
+		var npc = Wanderer(Far + new Vector3(0.5f, 0, 0));
+		EngineHost.Frame();
+		Assert.Same(Main, npc.Master);
+		Assert.Contains(npc, Main.ListNPC);
+		Assert.Equal(51, Main.PlayerScore);
+		Assert.Same(Host.Ctrl.NPCParentTran[1], npc.transform.parent);
+		Assert.Same(Main.mMaterial, npc.GetComponentInChildren<SkinnedMeshRenderer>().material);
+		Assert.Equal(before + 1 + 6, Wanderers());
+		Host.Wait(0.6f);
+		Assert.Equal(1.5f, Main.Size, 3);
+		Assert.Equal(4.75f, Main.FollowCamera.ZoomFactor, 3);
+		Assert.True(Active("Game/SizeUp"));
+
+		Place(Main, Far + new Vector3(3, 0, 0));
+		Host.Wait(1);
+		Assert.InRange((npc.transform.position - Main.transform.position).magnitude, 0, 1);
+		Place(Main, Far + new Vector3(20, 0, 0));
+		EngineHost.Frame();
+		Assert.Null(npc.Master);
+		Assert.Equal(50, Main.PlayerScore);
+		Assert.Same(Host.Ctrl.NPCParentTran[0], npc.transform.parent);
+	}
+
+	[Fact]
+	public void RivalsFleeChaseAndHideFarFollowers()
+	{
+		StartMatch();
+		Place(Main, Vector3.zero);
+		Place(Rival(1), Far);
+		Place(Rival(2), Far + new Vector3(2, 0, 0));
+		Rival(2).PlayerScore = 20;
+		EngineHost.Frame();
+		Assert.True(Rival(1).PlayerRig.velocity.x < -2.9f);
+		Assert.True(Rival(2).PlayerRig.velocity.x < -2.5f);
+
+		var npc = Wanderer(Rival(3).transform.position);
+		Host.Wait(0.1f);
+		Assert.Same(Rival(3), npc.Master);
+		Place(Rival(3), Far);
+		EngineHost.Frame();
+		Assert.False(npc.gameObject.activeSelf);
+		Place(Main, Far + new Vector3(0, 0, 6));
+		EngineHost.Frame();
+		Assert.True(npc.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void BiggerRivalEliminatesTheMainPlayerOnce()
+	{
+		StartMatch();
+		Place(Main, Far);
+		Rival(1).Size = 1.5f;
+		Rival(2).Size = 1.5f;
+		Place(Rival(1), Far);
+		EngineHost.Frame();
+		Assert.False(Main.isAlive);
+		Assert.Equal(Rival(1).mName.text, Host.Game.aName.text);
+		Assert.Equal(Main.mName.text, Host.Game.bName.text);
+		Place(Rival(2), Far);
+		Host.Wait(0.2f);
+		Assert.Equal(Rival(1).mName.text, Host.Game.aName.text);
+		Assert.Equal(0, GameCtrl.KillCount);
+		Host.Wait(1.5f);
+		Assert.Equal(SceneManager.SceneName.Finish, SceneManager.CurrentScene);
+		Assert.Equal(1, Logs.Count(l => l == "TJAds.ShowNormal"));
+	}
+
+	[Fact]
+	public void MainPlayerEliminatesASmallerRival()
+	{
+		StartMatch();
+		Main.Size = 1.5f;
+		Place(Main, Far);
+		Place(Rival(4), Far);
+		Host.Wait(1);
+		Assert.False(Rival(4).isAlive);
+		Assert.Equal(1, GameCtrl.KillCount);
+		Assert.False(Host.Ctrl.ArrayOppos[3].activeSelf);
+		Assert.True(Main.isAlive);
+	}
+}
