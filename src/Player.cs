@@ -84,7 +84,7 @@ public class Player : MonoBehaviour
                Grow();
                _score = 0;
             }
-            else if (Score < 0)
+            else if (value < 0)
             {
                 if (Size < 1.5f)
                 {

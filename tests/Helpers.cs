@@ -47,6 +47,7 @@ public abstract class SceneTest : EngineTest
 		GameCtrl.KillCount = 0;
 		Player.initAdd = true;
 		TitleScene.StartNPCCount = 0;
+		typeof(FinishScene).GetField("count", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
 		foreach (var f in typeof(AudioManager).GetFields(BindingFlags.Static | BindingFlags.NonPublic)) ((IList)f.GetValue(null)).Clear();
 	}
 

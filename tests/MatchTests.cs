@@ -20,6 +20,11 @@ public class MatchTests : SceneTest
 	{
 		return Object.Instantiate(Host.Ctrl.PrefNode, at, Quaternion.identity, Host.Ctrl.NPCParentTran[0]).GetComponent<NPC>();
 	}
+	void WaitFor(SceneManager.SceneName screen)
+	{
+		for (int i = 0; i < 100 && !SceneManager.SceneList.Contains(screen); i++) EngineHost.Frame();
+		Assert.Contains(screen, SceneManager.SceneList);
+	}
 	static void Place(Player p, Vector3 at) { p.PlayerRig.transform.position = at; }
 	int Wanderers() { return Host.Ctrl.NPCParentTran.Sum(t => t.childCount); }
 
@@ -152,5 +157,82 @@ public class MatchTests : SceneTest
 		Assert.Equal(1, GameCtrl.KillCount);
 		Assert.False(Host.Ctrl.ArrayOppos[3].activeSelf);
 		Assert.True(Main.isAlive);
+
+		Rival(1).Size = 2;
+		Place(Rival(1), Far);
+		Host.Wait(2);
+		Assert.Equal(SceneManager.SceneName.Finish, SceneManager.CurrentScene);
+		Assert.Equal("6", Host.Finish.Rank.text);
+		Assert.Equal("1", Host.Finish.KillCount.text);
+		Assert.Equal("0", Host.Finish.Score.text);
+	}
+
+	[Fact]
+	public void MatchScreenShowsClockCrownArrowsAndEnds()
+	{
+		StartMatch();
+		Place(Main, Far);
+		for (int i = 1; i <= 6; i++) Place(Rival(i), Far + new Vector3(0, 0, 40 * i));
+		Rival(3).PlayerScore = 30;
+		Host.Wait(0.3f);
+		Assert.Same(Rival(3).mName.transform, Host.Game.HatTran.parent);
+		Assert.True(Host.Game.ArrayArrow[0].gameObject.activeSelf);
+		Assert.Equal(638, Host.Game.ArrayArrow[0].anchoredPosition3D.y, 1);
+		Assert.InRange(Host.Game.ArrayArrow[0].eulerAngles.z, -5, 5);
+		while (Host.Game.TextTime.text != "01:00") Host.Wait(1);
+		Assert.True(Active("Game/leftCroot/left60") && !Active("Game/leftCroot/left30"));
+		Host.Wait(2.1f);
+		Assert.False(Active("Game/leftCroot"));
+		Host.Wait(60);
+		WaitFor(SceneManager.SceneName.Finish);
+		Assert.True(Main.isAlive);
+		Assert.Equal(Main.Rank.ToString(), Host.Finish.Rank.text);
+		Assert.True(AudioManager.IsPlayingClip(6));
+	}
+
+	[Fact]
+	public void ResultsAskForAnAdAndARatingEveryThirdTimeAndTheNextMatchIsClean()
+	{
+		TJApp.channel = "meizu";
+		StartGame();
+		GameObject map = null;
+		for (int round = 1; round <= 3; round++)
+		{
+			if (round > 1) Run("title", "wait 1");
+			Run("start");
+			Assert.NotSame(map, Host.Ctrl.MapObj);
+			Assert.True(map == null);
+			map = Host.Ctrl.MapObj;
+			Assert.Equal(HostScene.Wanderers, Host.Ctrl.GetComponentsInChildren<NPC>().Length + GameCtrl.ListPlayers.Sum(p => p.ListNPC.Count(n => !n.gameObject.activeSelf)));
+			Assert.All(GameCtrl.ListPlayers, p => Assert.True(p.isAlive && p.Size == 1 && p.Score == 0 && p.PlayerScore == p.ListNPC.Count));
+			Host.Wait(3);
+			Rival(1).Size = 1.5f;
+			Place(Main, Far);
+			Place(Rival(1), Far);
+			WaitFor(SceneManager.SceneName.Finish);
+			Assert.Equal("7", Host.Finish.Rank.text);
+			Assert.True(AudioManager.IsPlayingClip(5));
+			Host.Wait(1);
+			Assert.Equal(round == 3, Active("Rate"));
+		}
+		Assert.Equal(1, Logs.Count(l => l == "TJAds.ShowNormal"));
+	}
+
+	[Fact]
+	public void RatingStoresRateClosesAndRewardsTheNextMatch()
+	{
+		TJApp.channel = "4399";
+		StartGame();
+		SceneManager.instance.OpenScene(SceneManager.SceneName.Rate);
+		Run("wait 1", "close");
+		Assert.False(Active("Rate"));
+		SceneManager.instance.OpenScene(SceneManager.SceneName.Rate);
+		Run("wait 1", "rate");
+		Assert.True(Logged("RateGame: m4399"));
+		Assert.Equal(1, PlayerPrefs.GetInt("Rate"));
+		Assert.Equal(new[] { SceneManager.SceneName.Title }, SceneManager.SceneList);
+		Host.Ctrl.Count = 0;
+		Run("start");
+		Assert.Equal(2, Main.ListNPC.Count);
 	}
 }
