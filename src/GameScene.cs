@@ -146,8 +146,8 @@ public class GameScene : SceneCtrl
         // entries.
         for (int j = 0; j < ArrayArrow.Length; j++)
         {
-            ArrayArrow[j].GetComponentInChildren<Text>().text = GameCtrl.instance.ArrayOppos[j].GetComponentInChildren<Player>().mName.text;
-            ArrayArrow[j].GetComponentInChildren<Text>().color = GameCtrl.instance.ArrayOppos[j].GetComponentInChildren<Player>().mName.color;
+            ArrayArrow[j].GetComponentInChildren<Text>(true).text = GameCtrl.instance.ArrayOppos[j].GetComponentInChildren<Player>().mName.text;
+            ArrayArrow[j].GetComponentInChildren<Text>(true).color = GameCtrl.instance.ArrayOppos[j].GetComponentInChildren<Player>().mName.color;
         }
     }
 

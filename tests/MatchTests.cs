@@ -73,6 +73,7 @@ public class MatchTests : SceneTest
 	{
 		StartMatch();
 		Place(Main, Far);
+		EngineHost.Frame();
 		Main.PlayerScore = 50;
 		Main.Score = 9;
 		Host.Wait(0.3f);
@@ -165,6 +166,8 @@ public class MatchTests : SceneTest
 		Assert.Equal("6", Host.Finish.Rank.text);
 		Assert.Equal("1", Host.Finish.KillCount.text);
 		Assert.Equal("0", Host.Finish.Score.text);
+		Run("wait 1", "title", "wait 1", "start");
+		Assert.Equal(GameCtrl.ListName[3], Find("Game/ArrayArrow3/Text").GetComponent<Text>().text);
 	}
 
 	[Fact]
