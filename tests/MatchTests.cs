@@ -73,7 +73,7 @@ public class MatchTests : SceneTest
 	{
 		StartMatch();
 		Place(Main, Far);
-		EngineHost.Frame();
+		Host.Wait(0.2f);
 		Main.PlayerScore = 50;
 		Main.Score = 9;
 		Host.Wait(0.3f);
@@ -130,6 +130,7 @@ public class MatchTests : SceneTest
 	{
 		StartMatch();
 		Place(Main, Far);
+		Host.Wait(0.2f);
 		Rival(1).Size = 1.5f;
 		Rival(2).Size = 1.5f;
 		Place(Rival(1), Far);

@@ -91,7 +91,7 @@ public class RuleTests : SceneTest
 		StartMatch();
 		Place(Main, Far);
 		for (int i = 1; i <= 6; i++) Place(Rival(i), Far + new Vector3(50 * i, 0, 0));
-		EngineHost.Frame();
+		Host.Wait(0.2f);
 		foreach (var p in GameCtrl.ListPlayers) p.PlayerScore = 0;
 		Rival(2).PlayerScore = 4;
 		Rival(5).PlayerScore = 4;
