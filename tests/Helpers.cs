@@ -71,3 +71,29 @@ public abstract class SceneTest : EngineTest
 		return t;
 	}
 }
+
+/// <summary>A running match; actors are placed where a test needs them, away from the crowd.</summary>
+public abstract class MatchTest : SceneTest
+{
+	protected static readonly Vector3 Far = new Vector3(300, 0, 300);
+	protected Player Main { get { return GameCtrl.ListPlayers[0]; } }
+	protected Player Rival(int id) { return GameCtrl.ListPlayers[id]; }
+
+	/// <summary>Starts a match and lets the countdown end.</summary>
+	protected void StartMatch()
+	{
+		StartGame();
+		Run("start");
+		Host.Wait(3.5f);
+	}
+	protected static void Place(Player p, Vector3 at) { p.PlayerRig.transform.position = at; }
+	protected NPC Wanderer(Vector3 at)
+	{
+		return Object.Instantiate(Host.Ctrl.PrefNode, at, Quaternion.identity, Host.Ctrl.NPCParentTran[0]).GetComponent<NPC>();
+	}
+	protected void WaitFor(SceneManager.SceneName screen)
+	{
+		for (int i = 0; i < 100 && !SceneManager.SceneList.Contains(screen); i++) EngineHost.Frame();
+		Assert.Contains(screen, SceneManager.SceneList);
+	}
+}

@@ -4,28 +4,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>A match on the host's scene, from the countdown to the results; actors are placed where a test needs them.</summary>
-public class MatchTests : SceneTest
+public class MatchTests : MatchTest
 {
-	Player Main { get { return GameCtrl.ListPlayers[0]; } }
-	Player Rival(int id) { return GameCtrl.ListPlayers[id]; }
-	static readonly Vector3 Far = new Vector3(300, 0, 300);
-
-	void StartMatch()
-	{
-		StartGame();
-		Run("start");
-		Host.Wait(3.5f);
-	}
-	NPC Wanderer(Vector3 at)
-	{
-		return Object.Instantiate(Host.Ctrl.PrefNode, at, Quaternion.identity, Host.Ctrl.NPCParentTran[0]).GetComponent<NPC>();
-	}
-	void WaitFor(SceneManager.SceneName screen)
-	{
-		for (int i = 0; i < 100 && !SceneManager.SceneList.Contains(screen); i++) EngineHost.Frame();
-		Assert.Contains(screen, SceneManager.SceneList);
-	}
-	static void Place(Player p, Vector3 at) { p.PlayerRig.transform.position = at; }
 	int Wanderers() { return Host.Ctrl.NPCParentTran.Sum(t => t.childCount); }
 
 	[Fact]

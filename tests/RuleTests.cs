@@ -2,25 +2,13 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The rules a match rests on: stealing, growth and shrinking, elimination, the board.</summary>
-public class RuleTests : SceneTest
+public class RuleTests : MatchTest
 {
-	Player Main { get { return GameCtrl.ListPlayers[0]; } }
-	Player Rival(int id) { return GameCtrl.ListPlayers[id]; }
-	static readonly Vector3 Far = new Vector3(300, 0, 300);
-
-	void StartMatch()
-	{
-		StartGame();
-		Run("start");
-		Host.Wait(3.5f);
-	}
-	static void Place(Player p, Vector3 at) { p.PlayerRig.transform.position = at; }
-
 	[Fact]
 	public void FollowersAreStolenBySizeThenScore()
 	{
 		StartMatch();
-		var npc = Object.Instantiate(Host.Ctrl.PrefNode, Far, Quaternion.identity, Host.Ctrl.NPCParentTran[0]).GetComponent<NPC>();
+		var npc = Wanderer(Far);
 		foreach (var p in GameCtrl.ListPlayers) { p.Score = 0; p.PlayerScore = 0; }
 		npc.Draw(Rival(1));
 		npc.Draw(Rival(2));
@@ -74,7 +62,7 @@ public class RuleTests : SceneTest
 		Main.Size = 1.5f;
 		Place(Main, Far);
 		Place(Rival(1), Far + new Vector3(0.5f, 0, 0));
-		var npc = Object.Instantiate(Host.Ctrl.PrefNode, Far + new Vector3(0.5f, 0, 0), Quaternion.identity, Host.Ctrl.NPCParentTran[0]).GetComponent<NPC>();
+		var npc = Wanderer(Far + new Vector3(0.5f, 0, 0));
 		npc.Devour(Rival(1));
 		npc.GetComponent<Collider>().enabled = false;
 		Host.Wait(0.2f);
