@@ -215,7 +215,7 @@ public class HostScene
 		float[] numbers = words.Skip(1).Select(w => { float f; return float.TryParse(w, NumberStyles.Float, CultureInfo.InvariantCulture, out f) ? f : 0; }).ToArray();
 		switch (command)
 		{
-			case "name": if (Takes(Title, output)) { Title.inputField.text = line.Trim().Length > 4 ? line.Trim().Substring(5) : ""; Title.Submit(); } break;
+			case "name": if (Takes(Title, output)) { Title.inputField.text = line.Trim().Substring(4).Trim(); Title.Submit(); } break;
 			case "random": if (Takes(Title, output)) Title.RandomName(); break;
 			case "start": if (Takes(Title, output)) Title.StartGame(); break;
 			case "super": if (Takes(Title, output)) Title.SuperStart(); break;
