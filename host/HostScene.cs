@@ -38,18 +38,22 @@ public class HostScene
 	static GameObject Make(string name, Transform parent, bool active = true)
 	{
 		var go = new GameObject(name);
-		if (parent == null) go.SetActive(false);
-		else
+		if (parent != null)
 		{
 			go.transform.SetParent(parent);
 			go.transform.localPosition = Vector3.zero;
 		}
-		if (parent != null && !active) go.SetActive(false);
+		if (parent == null || !active) go.SetActive(false);
 		return go;
 	}
 	static T Make<T>(string name, Transform parent, bool active = true) where T : Component
 	{
 		return Make(name, parent, active).AddComponent<T>();
+	}
+	/// <summary>Sets a private [SerializeField] field, as the scene file would.</summary>
+	static void SetSerialized(Component target, string field, object value)
+	{
+		target.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(target, value);
 	}
 	static Text Label(string name, Transform parent, string text, bool active = true)
 	{
@@ -86,7 +90,7 @@ public class HostScene
 		Title = Make<TitleScene>("Title", MainCanvas, false);
 		Title.inputField = Make<InputField>("inputField", Title.transform);
 		Title.adBtn = Make("adBtn", Title.transform);
-		Title.GetType().GetField("titleNameImage", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Title, Make<Image>("titleNameImage", Title.transform));
+		SetSerialized(Title, "titleNameImage", Make<Image>("titleNameImage", Title.transform));
 		Title.soundopen = Make("soundopen", Title.transform);
 		Title.soundClose = Make("soundClose", Title.transform, false);
 		Title.hasPay = Make("hasPay", Title.transform, false);
@@ -100,7 +104,7 @@ public class HostScene
 		Finish.Rank = Label("Rank", Finish.transform, "");
 		Finish.Score = Label("Score", Finish.transform, "");
 		Finish.KillCount = Label("KillCount", Finish.transform, "");
-		Finish.GetType().GetField("titleNameImage", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Finish, Make<Image>("titleNameImage", Finish.transform));
+		SetSerialized(Finish, "titleNameImage", Make<Image>("titleNameImage", Finish.transform));
 
 		Rate = Make<RateScene>("Rate", MainCanvas, false);
 		Rate.Tran_Board = Make("Tran_Board", Rate.transform).transform;
