@@ -328,7 +328,7 @@ namespace UnityEngine
 			Time.deltaTime = Step * Time.timeScale;
 			Time.time += Time.deltaTime;
 			Physics.Simulate(Time.deltaTime);
-			var behaviours = objects.Where(o => o.live).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToArray();
+			var behaviours = Live<MonoBehaviour>();
 			foreach (var b in behaviours)
 				if (!b.started && b.enableSent) { b.started = true; Send(b, "Start"); }
 			foreach (var b in behaviours)
