@@ -312,7 +312,7 @@ namespace UnityEngine
 			foreach (var go in objects.Where(o => o.transform.parent == null).ToArray()) Kill(go);
 			objects.Clear(); toDestroy.Clear(); invokes.Clear(); coroutines.Clear();
 			Physics.Clear();
-			Time.time = 0;
+			Time.timeAsDouble = 0;
 			Input.keys.Clear();
 		}
 
@@ -326,7 +326,7 @@ namespace UnityEngine
 			frameCount++;
 			Time.unscaledDeltaTime = Step;
 			Time.deltaTime = Step * Time.timeScale;
-			Time.time += Time.deltaTime;
+			Time.timeAsDouble += Time.deltaTime;
 			Physics.Simulate(Time.deltaTime);
 			var behaviours = Live<MonoBehaviour>();
 			foreach (var b in behaviours)
@@ -446,7 +446,8 @@ namespace UnityEngine
 	{
 		public static float deltaTime { get; internal set; }
 		public static float unscaledDeltaTime { get; internal set; }
-		public static float time { get; internal set; }
+		public static float time { get { return (float)timeAsDouble; } }
+		public static double timeAsDouble { get; internal set; }
 		public static float timeScale = 1;
 	}
 

@@ -58,9 +58,7 @@ public class AdsTests : EngineTest
 		ads.Init();
 		Assert.Single(Logs.FindAll(l => l.Contains("com.wugan.Main.init()")));
 		Assert.True(Logged("com.wugan.Main.getReyunKey()") && Logged("AnalyzeReyun.Event Wugan Init"));
-		EngineHost.Step = 60;
 		EngineHost.Run(1800);
-		EngineHost.Step = 1 / 30f;
 		Assert.True(Logged("AnalyzeReyun.Event Wugan Reinit"));
 	}
 
