@@ -121,6 +121,7 @@ public class HostScene
 		Game.TeachCG = Make<CanvasGroup>("TeachCG", g);
 		Game.HatTran = Make("HatTran", g).transform;
 		Game.SizeUp = Label("SizeUp", g, "体型增大", false).gameObject;
+		Game.SizeUp.AddComponent<LanguageCtrl>().ID = 13;
 		Game.myScore = Label("myScore", Make("myScoreLine", g, false).transform, "");
 		Game.startCroot = Make("startCroot", g);
 		Game.startCount = Enumerable.Range(0, 3).Select(i => Label("startCount" + i, Game.startCroot.transform, (i + 1).ToString()).gameObject).ToArray();

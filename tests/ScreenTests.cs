@@ -71,6 +71,13 @@ public class ScreenTests : SceneTest
 	public void LanguageFollowsTheTypeAndTheTable()
 	{
 		StartGame();
+		var sizeUp = Host.Game.SizeUp.GetComponent<Text>();
+		LanguageManager.Type = LanguageManager.LanguageType.英语;
+		Host.Game.gameObject.SetActive(true);
+		sizeUp.gameObject.SetActive(true);
+		Assert.Equal("Size Up", sizeUp.text);
+		LanguageManager.Type = LanguageManager.LanguageType.中文;
+		Assert.Equal("体型增大", sizeUp.text);
 		var label = new GameObject("label").AddComponent<Text>();
 		label.text = "开始游戏";
 		label.transform.SetParent(Host.MainCanvas);
