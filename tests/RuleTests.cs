@@ -34,6 +34,8 @@ public class RuleTests : MatchTest
 	{
 		StartMatch();
 		var p = Rival(1);
+		Place(p, Far);
+		Host.Wait(0.5f);
 		p.Score = 9;
 		Assert.Equal(1, p.Size);
 		p.Score = 10;
