@@ -87,6 +87,9 @@ public class AudioManager : MonoBehaviour {
 
 	void Awake() {
 		Instance = this;
+		// Sources destroyed with an earlier scene's manager are dropped from the static pools.
+		List_SoundAS.RemoveAll(AS => AS == null);
+		List_MusicAS.RemoveAll(AS => AS == null);
 
 		if (AudioManager.Switch) {
 			AudioListener.volume = 1;

@@ -20,8 +20,9 @@ public class LanguageCtrl : MonoBehaviour {
 	}
 
 	void Check() {
-		// -1 marks a text with no match; it is left unchanged.
-		if (ID == -1)
+		// -1 marks a text with no match; it is left unchanged, as is every text while no table is
+		// loaded (localization off).
+		if (ID == -1 || LanguageManager.Array == null)
 			return;
 		// Array rows are text keys; column 0 is the key, so LanguageID picks a later column per
 		// language.

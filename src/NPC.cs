@@ -190,6 +190,8 @@ public class NPC : MonoBehaviour
 			if (Master != null)
 			{
 				Master.ListNPC.Remove(this);
+				Master.Score--;
+				Master.PlayerScore--;
 			}
 			Destroy(gameObject);
 		}

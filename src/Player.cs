@@ -268,9 +268,8 @@ public class Player : MonoBehaviour
                     if (needChangeDir)
                     {
                         needChangeDir = false;
-                        OpponentAngle += UnityEngine.Random.Range(0, 100) < 50 ? -90 : 90;
-                        // Mathf.Cos and Mathf.Sin take radians, while OpponentAngle is also set
-                        // from 0 to 360 and changed in steps of ±90.
+                        // A quarter turn either way, in radians as Mathf.Cos and Mathf.Sin take them.
+                        OpponentAngle += (UnityEngine.Random.Range(0, 100) < 50 ? -90 : 90) * Mathf.Deg2Rad;
                         _dir.x = Mathf.Cos(OpponentAngle);
                         _dir.z = Mathf.Sin(OpponentAngle);
                     }

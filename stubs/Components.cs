@@ -252,10 +252,22 @@ namespace UnityEngine
 		public bool playOnAwake = true;
 		bool playing;
 		float startTime;
-		/// <summary>Until the clip's length has passed, unless looping or stopped.</summary>
-		public bool isPlaying { get { return playing && clip != null && (loop || Time.time - startTime < clip.length); } }
+		/// <summary>Until the clip's length has passed, unless looping or stopped. A destroyed source throws, as in Unity.</summary>
+		public bool isPlaying
+		{
+			get
+			{
+				if (destroyed) throw new MissingReferenceException("The object of type 'AudioSource' has been destroyed but you are still trying to access it.");
+				return playing && clip != null && (loop || Time.time - startTime < clip.length);
+			}
+		}
 		public void Play() { playing = true; startTime = Time.time; }
 		public void Stop() { playing = false; }
+	}
+
+	public class MissingReferenceException : Exception
+	{
+		public MissingReferenceException(string message) : base(message) { }
 	}
 
 	public static class AudioListener

@@ -88,7 +88,8 @@ public class AdsTests : EngineTest
 		Assert.False(Logged("init(a, b, c)"));
 		TJSDKBase.Instance.AdLocState = AdLocation.AdLocState.Default;
 		EngineHost.Run(1.5f);
-		Assert.True(Logged("com.tjyx.dynamic.Main.init(a, b, c)") && Logged("initIncent()"));
+		Assert.True(Logged("com.tjyx.dynamic.Main.init(a, b, c)"));
+		Assert.Single(Logs, l => l.Contains("initIncent()"));
 		Assert.True(ads.IsSplashReady());
 		ads.ShowIncent(Answer);
 		Assert.True(Logged("showIncent()"));

@@ -65,6 +65,12 @@ public class ScreenTests : SceneTest
 		AudioManager.Switch = false;
 		Assert.Equal(0, AudioListener.volume);
 		Assert.False(AudioManager.Switch);
+
+		EngineHost.Reset();
+		SceneManager.SceneList.Clear();
+		StartGame();
+		AudioManager.PlaySound(1);
+		Assert.True(AudioManager.IsPlayingClip(1));
 	}
 
 	[Fact]
@@ -78,6 +84,14 @@ public class ScreenTests : SceneTest
 		Assert.Equal("Size Up", sizeUp.text);
 		LanguageManager.Type = LanguageManager.LanguageType.中文;
 		Assert.Equal("体型增大", sizeUp.text);
+		DataManager.mGameSettings.Localization = false;
+		LanguageManager.Array = null;
+		LanguageManager.Init();
+		sizeUp.gameObject.SetActive(false);
+		sizeUp.gameObject.SetActive(true);
+		Assert.Equal("体型增大", sizeUp.text);
+		Assert.False(Logged("Exception"));
+		DataManager.mGameSettings.Localization = true;
 		var label = new GameObject("label").AddComponent<Text>();
 		label.text = "开始游戏";
 		label.transform.SetParent(Host.MainCanvas);

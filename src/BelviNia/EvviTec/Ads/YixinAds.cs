@@ -18,6 +18,9 @@ namespace BelviNia.EvviTec.Ads
 		public override void Init(params string[] key){
             // Keys are kept so the retry coroutine and CheckState can call Init again later.
             mKey = key;
+            // A first Init under Default or Open is run once more by CheckState; that nested call
+            // does the native calls, so this one stops after the check.
+            bool nested = !hasInit;
             // While the state is UnInit a retry is scheduled; when it is Close, Init stops with no
             // retry.
             if (!CheckState())
@@ -28,8 +31,8 @@ namespace BelviNia.EvviTec.Ads
                     TJSDKBase.Instance.StartCoroutine(WaitForCheck());
                 return;
             }
-            // Set before the native calls so the Init that CheckState may trigger does not run
-            // again.
+            if (nested)
+                return;
             hasInit = true;
 			// Creating the Java object and its callback route only once avoids duplicate native
 			// instances on repeated Init.

@@ -194,8 +194,8 @@ namespace BelviNia.EvviTec.Ads
 				case "onADReceive":
 					TJLog ("接收到视频广告");
 					break;
-				// Falls back to splash, then interstitial; incentCallBack is cleared only when
-				// neither is ready.
+				// Falls back to splash, then interstitial; incentCallBack stays stored only for the
+				// splash, whose events answer it.
 				case "onNoAD":
 					TJLog ("请求视频广告失败:" + arr [2]);
 					if (incentCallBack != null) {
@@ -205,6 +205,7 @@ namespace BelviNia.EvviTec.Ads
 							TJSDKBase.Instance.ShowSplash (incentCallBack);
 						} else if (TJSDKBase.Instance.IsInsertReady ()) {
 							TJSDKBase.Instance.ShowInsert (incentCallBack);
+							incentCallBack = null;
 						} else {
 							incentCallBack (false);
 							incentCallBack = null;
