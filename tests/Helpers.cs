@@ -58,6 +58,14 @@ public abstract class SceneTest : EngineTest
 		Host.Wait(1);
 	}
 
+	/// <summary>Unloads the scene and builds it again, as a scene reload does; other static state stays.</summary>
+	protected void Reload()
+	{
+		EngineHost.Reset();
+		SceneManager.SceneList.Clear();
+		StartGame();
+	}
+
 	protected void Run(params string[] commands)
 	{
 		foreach (var c in commands) Host.Execute(c, Output);

@@ -66,9 +66,7 @@ public class ScreenTests : SceneTest
 		Assert.Equal(0, AudioListener.volume);
 		Assert.False(AudioManager.Switch);
 
-		EngineHost.Reset();
-		SceneManager.SceneList.Clear();
-		StartGame();
+		Reload();
 		AudioManager.PlaySound(1);
 		Assert.True(AudioManager.IsPlayingClip(1));
 	}

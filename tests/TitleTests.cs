@@ -35,9 +35,7 @@ public class TitleTests : SceneTest
 		Assert.Equal("Bob", PlayerPrefs.GetString("PlayerName"));
 		Assert.True(Logged("TJAds.ShowNormal"));
 
-		EngineHost.Reset();
-		SceneManager.SceneList.Clear();
-		StartGame();
+		Reload();
 		Assert.Equal("Bob", Host.Title.inputField.text);
 	}
 
