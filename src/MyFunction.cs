@@ -14,7 +14,6 @@ public class MyFunction
     static public float Angle180(Vector3 direction)
     {
         direction.z = 0;
-        float tempAngle = Vector3.Angle(direction, Vector3.right);
         if (direction.y >= 0)
             return Vector3.Angle(direction, Vector3.right);
         else
@@ -26,7 +25,6 @@ public class MyFunction
     static public float Angle360(Vector3 direction)
     {
         direction.z = 0;
-        float tempAngle = Vector3.Angle(direction, Vector3.right);
         if (direction.y >= 0)
             return Vector3.Angle(direction, Vector3.right);
         else

@@ -141,7 +141,7 @@ public class Player : MonoBehaviour
         // Caches the spawn point so Init and OnDisable can put the actor back there.
         StartPos = this.gameObject.transform.position;
         animator = RoleTran.GetComponentInChildren<Animator>();
-        mMaterial = matmesh.GetComponent<SkinnedMeshRenderer>().materials[0] as Material;
+        mMaterial = matmesh.GetComponent<SkinnedMeshRenderer>().materials[0];
     }
     void SetSpeed(float speed)
     {

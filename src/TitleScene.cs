@@ -55,7 +55,7 @@ public class TitleScene : SceneCtrl
             TJIap.Param p = new TJIap.Param();
             // Every item the query returns is consumed. A match on either product name sets "Pay"
             // and updates the buttons.
-            p.cbi.Add<List<TJIap.Param>>(VELMENEX.DevKit.EventType.结束, new Action<List<TJIap.Param>>(delegate (List<TJIap.Param> list)
+            p.cbi.Add<List<TJIap.Param>>(VELMENEX.DevKit.EventType.结束, delegate (List<TJIap.Param> list)
             {
                 foreach (var item in list)
                 {
@@ -74,7 +74,7 @@ public class TitleScene : SceneCtrl
                         PayBtn.SetActive(!(PlayerPrefs.GetInt("Pay", 0) == 1));
                     }
                 }
-            }));
+            });
             TJIap.QueryAll(p);
         }
     }
@@ -183,16 +183,16 @@ public class TitleScene : SceneCtrl
 
         // Only this callback enters the game with 5. The other callback just logs, leaving the
         // player on the title screen.
-        p.cbi.Add(VELMENEX.DevKit.EventType.发放奖励, new Action(delegate ()
+        p.cbi.Add(VELMENEX.DevKit.EventType.发放奖励, delegate ()
         {
             StartNPCCount = 5;
             SceneManager.instance.ChangeTo(SceneManager.SceneName.Game);
-        }));
+        });
         p.extraAd = false;
-        p.cbi.Add(VELMENEX.DevKit.EventType.没有广告, new Action(delegate ()
+        p.cbi.Add(VELMENEX.DevKit.EventType.没有广告, delegate ()
         {
             Debug.Log("没有广告");
-        }));
+        });
         TJAds.ShowReward(p);
     }
 
@@ -217,16 +217,16 @@ public class TitleScene : SceneCtrl
         TJIap.Param p = new TJIap.Param();
         p.product = Product._真土豪;
         // This event stores "Pay"; the other registered event only shows a toast.
-        p.cbi.Add(VELMENEX.DevKit.EventType.发放奖励, new Action(delegate ()
+        p.cbi.Add(VELMENEX.DevKit.EventType.发放奖励, delegate ()
         {
             PlayerPrefs.SetInt("Pay", 1);
             hasPay.SetActive(PlayerPrefs.GetInt("Pay", 0) == 1);
             PayBtn.SetActive(!(PlayerPrefs.GetInt("Pay", 0) == 1));
-        }));
-        p.cbi.Add(VELMENEX.DevKit.EventType.不发奖励, new Action(delegate ()
+        });
+        p.cbi.Add(VELMENEX.DevKit.EventType.不发奖励, delegate ()
         {
             TJSDKBase.Instance.ShowToast("支付失败");
-        }));
+        });
         TJIap.Purchase(p);
     }
 
