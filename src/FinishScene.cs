@@ -14,7 +14,7 @@ public class FinishScene : SceneCtrl
     public Text KillCount;
     private static int count;
     [SerializeField] private UnityEngine.UI.Image titleNameImage;
-    private bool tempBool;
+    private bool justShown;
     Dictionary<string, Sprite> titleDic = new Dictionary<string, Sprite>();
     private void Awake()
     {
@@ -41,12 +41,12 @@ public class FinishScene : SceneCtrl
     private void OnEnable()
     {
         // Ignores a second enable within 0.2 s, so an ad or a count is not repeated.
-        if (!tempBool)
+        if (!justShown)
         {
-            tempBool = true;
-            TimerManager.AddDelayTimer("DelaytempBool", 0.2f, (object[] args) =>
+            justShown = true;
+            TimerManager.AddDelayTimer("DelayJustShown", 0.2f, (object[] args) =>
             {
-                tempBool = false;
+                justShown = false;
             });
             count++;
             var param = new TJAds.Param();
@@ -69,16 +69,16 @@ public class FinishScene : SceneCtrl
             }
             else
             {
-                int temp = 0;
+                int aliveCount = 0;
                 foreach (var item in GameCtrl.ListPlayers)
                 {
                     if (item.isAlive)
                     {
-                        temp++;
+                        aliveCount++;
                     }
                 }
                 // A dead player's rank is one more than the number of actors still alive.
-                Rank.text = (temp + 1).ToString();
+                Rank.text = (aliveCount + 1).ToString();
                 AudioManager.PlaySound(5);
             }
             Score.text = GameCtrl.ListPlayers[0].PlayerScore.ToString();

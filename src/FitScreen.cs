@@ -10,12 +10,12 @@ public class FitScreen : MonoBehaviour
     public static int Height = 1280;
     void Start()
     {
-        float temp = FitScreen.Width / (float)FitScreen.Height;
-        float temp1 = Screen.width / (float)Screen.height;
+        float designRatio = FitScreen.Width / (float)FitScreen.Height;
+        float screenRatio = Screen.width / (float)Screen.height;
         Vector3 _sca = transform.localScale;
         // On a screen wider than 720:1280, only x is scaled; e.g. 1080x1920 is the same ratio and
         // leaves the scale unchanged.
-        if (temp1 > temp)
+        if (screenRatio > designRatio)
         {
             _sca.x *= Height / (float)Screen.height * Screen.width / Width;
         }

@@ -111,12 +111,12 @@ public class GameScene : SceneCtrl
         }
 
         // After 0.5 s each tick lowers countindex to 1, then 0, then -1; at -1 the match starts.
-        TimerManager.AddDelayTimer("delay", 0.5f, delegate (object[] artt)
+        TimerManager.AddDelayTimer("delay", 0.5f, delegate (object[] args)
         {
 
             int countindex = 2;
 
-            TimerManager.AddTimerRepeat("countindex", 1, delegate (object[] args)
+            TimerManager.AddTimerRepeat("countindex", 1, delegate (object[] args1)
             {
                 countindex--;
                 if (countindex >= 0)

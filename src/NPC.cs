@@ -44,14 +44,14 @@ public class NPC : MonoBehaviour
 	void OnEnable() {
 		love.gameObject.SetActive(false);
 		bornEffect.Close();
-		GameCtrl.GameClearEvent += GameInit;
+		GameCtrl.GameClearEvent += GameClear;
 	}
 	void OnDisable() {
 		love.gameObject.SetActive(false);
 		bornEffect.Close();
-		GameCtrl.GameClearEvent -= GameInit;
+		GameCtrl.GameClearEvent -= GameClear;
 	}
-	void GameInit() {
+	void GameClear() {
 		Destroy(gameObject);
 	}
 

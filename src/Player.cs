@@ -434,22 +434,22 @@ public class Player : MonoBehaviour
         }
         else
         {
-            Player npc = other.transform.GetComponent<Player>();
-            if (npc != null && npc.isAlive)
+            Player rival = other.transform.GetComponent<Player>();
+            if (rival != null && rival.isAlive)
             {
-                if (this.Size - npc.Size > 0.3f && npc.ListNPC.Count == 0)
+                if (this.Size - rival.Size > 0.3f && rival.ListNPC.Count == 0)
                 {
-                    npc.BeKilled(this);
-                    GameScene.instance.ShowKillInfo(mName, npc.mName);
+                    rival.BeKilled(this);
+                    GameScene.instance.ShowKillInfo(mName, rival.mName);
                     if (!isOpponent)
                     {
                         GameCtrl.KillCount++;
                     }
                 }
-                else if (npc.Size - this.Size > 0.3f && ListNPC.Count == 0)
+                else if (rival.Size - this.Size > 0.3f && ListNPC.Count == 0)
                 {
-                    BeKilled(npc);
-                    GameScene.instance.ShowKillInfo(npc.mName, mName);
+                    BeKilled(rival);
+                    GameScene.instance.ShowKillInfo(rival.mName, mName);
                 }
             }
         }
@@ -471,22 +471,22 @@ public class Player : MonoBehaviour
         }
         else
         {
-            Player npc = other.transform.GetComponent<Player>();
-            if (npc != null && npc.isAlive)
+            Player rival = other.transform.GetComponent<Player>();
+            if (rival != null && rival.isAlive)
             {
-                if (this.Size - npc.Size > 0.3f && npc.ListNPC.Count == 0)
+                if (this.Size - rival.Size > 0.3f && rival.ListNPC.Count == 0)
                 {
-                    npc.BeKilled(this);
-                    GameScene.instance.ShowKillInfo(mName, npc.mName);
+                    rival.BeKilled(this);
+                    GameScene.instance.ShowKillInfo(mName, rival.mName);
                     if (!isOpponent)
                     {
                         GameCtrl.KillCount++;
                     }
                 }
-                else if (npc.Size - this.Size > 0.3f && ListNPC.Count == 0)
+                else if (rival.Size - this.Size > 0.3f && ListNPC.Count == 0)
                 {
-                    BeKilled(npc);
-                    GameScene.instance.ShowKillInfo(npc.mName, mName);
+                    BeKilled(rival);
+                    GameScene.instance.ShowKillInfo(rival.mName, mName);
                 }
             }
         }
@@ -565,10 +565,10 @@ public class Player : MonoBehaviour
         {
             return;
         }
-        GameObject _displayer = Instantiate(GameCtrl.instance.PrefNode, this.transform.position, Quaternion.identity, GameCtrl.instance.NPCParentTran[0]);
+        GameObject _follower = Instantiate(GameCtrl.instance.PrefNode, this.transform.position, Quaternion.identity, GameCtrl.instance.NPCParentTran[0]);
         if (!isOpponent)
         {
-            _displayer.transform.position = this.transform.position + new Vector3(UnityEngine.Random.Range(-0.3f, 0.3f), 0, UnityEngine.Random.Range(-0.3f, 0.3f));
+            _follower.transform.position = this.transform.position + new Vector3(UnityEngine.Random.Range(-0.3f, 0.3f), 0, UnityEngine.Random.Range(-0.3f, 0.3f));
         }
     }
 }

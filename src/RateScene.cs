@@ -68,7 +68,7 @@ public class RateScene : SceneCtrl
 
         // After 0.5 s "Rate" is stored as 1 and the panel closes, whether or not a rating page was
         // opened.
-        TimerManager.AddDelayTimer("delayGet", 0.5f, delegate (object[] EventArgs)
+        TimerManager.AddDelayTimer("delayGet", 0.5f, delegate (object[] args)
         {
             PlayerPrefs.SetInt("Rate", 1);
             Close();
