@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>G20, and the rules of TimerManager and NameCreater that the jobs rest on.</summary>
+/// <summary>The helpers DateSetting and MyFunction, and the rules of TimerManager and NameCreater that the game rests on.</summary>
 public class HelperTests : EngineTest
 {
 	[Fact]
